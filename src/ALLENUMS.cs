@@ -8,7 +8,8 @@ public enum ButtonAction
     StartGame,
     OpenMainMenu,
     Quit,
-    NextTrack
+    NextTrack,
+    Restart
 }
 
 public enum ComicDestination

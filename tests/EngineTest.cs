@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from a clean engine, an empty EventBus and prefs of its own; an exception logged by
+/// a script fails the test.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly List<(string text, LogType type)> Logs = new List<(string, LogType)>();
+    private readonly string prefsPath = Path.Combine(Path.GetTempPath(), $"prefs-{Guid.NewGuid():N}.json");
+
+    protected EngineTest()
+    {
+        Engine.Reset();
+        EventBus.ClearAllSubscriptions();
+        PlayerPrefs.FilePath = prefsPath;
+        Application.logMessageReceived += Record;
+    }
+
+    private void Record(string text, string stackTrace, LogType type) => Logs.Add((text, type));
+
+    public virtual void Dispose()
+    {
+        Application.logMessageReceived -= Record;
+        File.Delete(prefsPath);
+        Assert.DoesNotContain(Logs, l => l.type == LogType.Exception);
+    }
+
+    /// <summary>
+    /// Names of the clips started since the given index of Engine.Played.
+    /// </summary>
+    protected static List<string> PlayedSince(int index) => Engine.Played.Skip(index).Select(p => p.Clip.name).ToList();
+
+    protected static AudioClip Clip(string name, float seconds = 1f) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+
+    protected static T Asset<T>(params (string field, object value)[] fields) where T : ScriptableObject
+    {
+        T asset = ScriptableObject.CreateInstance<T>();
+        foreach (var (field, value) in fields) Engine.Set(asset, field, value);
+        return asset;
+    }
+}

@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SoundTests : EngineTest
+{
+    private MusicAudioManager MusicManager(MusicPlaylist playlist, params MusicTrack[] tracks)
+    {
+        var library = Asset<MusicAudioLibrary>(("tracks", tracks));
+        var manager = new GameObject("Music").AddComponent<MusicAudioManager>();
+        manager.Initialize(library, null, playlist);
+        return manager;
+    }
+
+    private static AudioSource Audible(string clip) => Engine.Played.Last(p => p.Clip.name == clip).Source;
+
+    [Fact]
+    public void StateEventCrossfadesToItsTrackAndPlaylistMovesOnAndSkips()
+    {
+        var playlist = Asset<MusicPlaylist>(("tracks", new[] { Clip("game1", 2f), Clip("game2", 2f), Clip("game3", 2f) }));
+        MusicAudioManager manager = MusicManager(playlist, new MusicTrack { musicType = MusicType.ComicMusic, clip = Clip("comic", 30f), volume = 0.8f });
+
+        EventBus.TriggerComicStart();
+        Engine.RunSeconds(0.25f);
+        AudioSource comic = Audible("comic");
+        Assert.InRange(comic.volume, 0.3f, 0.5f);
+        Engine.RunSeconds(0.5f);
+        Assert.True(comic.isPlaying);
+        Assert.Equal(0.8f, comic.volume, 3);
+
+        EventBus.TriggerGameStart();
+        Engine.RunSeconds(1f);
+        Assert.False(comic.isPlaying);
+        Assert.True(Audible("game1").isPlaying);
+        Assert.DoesNotContain("game2", PlayedSince(0));
+
+        Engine.RunSeconds(1.75f);
+        Assert.True(Audible("game2").isPlaying);
+
+        manager.NextPlaylistTrack(0.5f);
+        Engine.RunSeconds(0.6f);
+        Assert.False(Audible("game2").isPlaying);
+        Assert.True(Audible("game3").isPlaying);
+
+        Engine.RunSeconds(2f);
+        Assert.DoesNotContain(Engine.Played, p => p.Source.isPlaying);
+    }
+
+    [Fact]
+    public void BeatsFollowTheTrackBpmAndStopWithTheSource()
+    {
+        var go = new GameObject("Beats");
+        var source = go.AddComponent<AudioSource>();
+        source.clip = Clip("song", 10f);
+        source.Play();
+        var beats = go.AddComponent<BeatManager>();
+        beats.Initialize();
+        var beatTimes = new List<float>();
+        var bars = new List<int>();
+        beats.OnBeat += n => beatTimes.Add(Time.unscaledTime);
+        beats.OnBar += bars.Add;
+
+        beats.StartListening(source, new MusicTrack { bpm = 120f });
+        Engine.RunSeconds(4.05f);
+
+        Assert.Equal(8, beatTimes.Count);
+        for (int i = 0; i < beatTimes.Count; i++) Assert.InRange(beatTimes[i] - 0.5f * (i + 1), 0f, 0.02f);
+        Assert.Equal(new[] { 1, 2 }, bars);
+
+        source.Stop();
+        Engine.Run(2);
+        Assert.False(beats.IsRunning);
+    }
+}
