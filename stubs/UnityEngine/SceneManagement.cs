@@ -33,7 +33,10 @@ namespace UnityEngine.SceneManagement
             Engine.PendingScene = sceneName;
         }
 
-        internal static void RaiseLoaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
+        /// <summary>
+        /// What the handlers build counts as the scene's content: it wakes once they are done.
+        /// </summary>
+        internal static void RaiseLoaded(string name) => Engine.Build(() => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single));
 
         internal static void Reset() => sceneLoaded = null;
     }
