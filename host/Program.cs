@@ -34,6 +34,7 @@ public static class Program
         UnityEngine.Random.InitState(Environment.TickCount);
         Engine.OnPlayed += record => Console.WriteLine(record);
         Scenes.Start(args.Length > 0 ? args[0] : "MainMenu");
+        Engine.Step();
         Console.WriteLine("[Host] Type 'help' for the commands.");
 
         string line;

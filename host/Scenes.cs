@@ -9,7 +9,10 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public static class Scenes
 {
-    private static readonly Dictionary<string, Action<GameAssets>> builders = new Dictionary<string, Action<GameAssets>>();
+    private static readonly Dictionary<string, Action<GameAssets>> builders = new Dictionary<string, Action<GameAssets>>
+    {
+        ["MainMenu"] = MainMenuScene.Build
+    };
 
     private static bool bootstrapPending;
 

@@ -38,6 +38,23 @@ public abstract class EngineTest : IDisposable
     /// </summary>
     protected static List<string> PlayedSince(int index) => Engine.Played.Skip(index).Select(p => p.Clip.name).ToList();
 
+    protected static GameObject Find(string name) => GameObject.Find(name) ?? throw new System.ArgumentException($"No active {name}");
+
+    /// <summary>
+    /// Starts the host in the scene and runs the frame in which its scripts start.
+    /// </summary>
+    protected static void Start(string scene)
+    {
+        Scenes.Start(scene);
+        Engine.Step();
+    }
+
+    protected static void Click(string name)
+    {
+        Engine.Click(Find(name));
+        Engine.Step();
+    }
+
     protected static AudioClip Clip(string name, float seconds = 1f) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 
     protected static T Asset<T>(params (string field, object value)[] fields) where T : ScriptableObject

@@ -157,6 +157,7 @@ namespace UnityEngine
                 components[0] = rect;
                 rect.gameObject = this;
                 transform = rect;
+                Engine.Register(rect);
                 return rect;
             }
 
