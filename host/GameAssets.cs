@@ -33,6 +33,10 @@ public class GameAssets
 
     public readonly GameSettings Settings = Make.Asset<GameSettings>("GameSettings");
 
+    public readonly AudioClip[] AmbientClips = { Make.Clip("ambient_creak", 2f), Make.Clip("ambient_drip", 1f), Make.Clip("ambient_wind", 3f) };
+
+    public readonly GamePrefabs Prefabs = new GamePrefabs();
+
     public readonly AudioMixer Mixer;
     public readonly AudioMixerGroup MusicGroup;
     public readonly AudioMixerGroup SfxGroup;

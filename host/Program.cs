@@ -136,25 +136,50 @@ public static class Program
 
     private static GameObject Find(string[] words) => Find(string.Join(' ', words.Skip(1)));
 
+    /// <summary>
+    /// An active object by name; "name#2" is the second of that name, in the order 'show' lists them.
+    /// </summary>
     private static GameObject Find(string name)
     {
-        return GameObject.Find(name) ?? throw new ArgumentException($"No active object named {name}");
+        int hash = name.LastIndexOf('#');
+        int index = hash > 0 && int.TryParse(name.Substring(hash + 1), out int n) ? n : 1;
+        string plain = hash > 0 && index > 0 && name.Substring(hash + 1) == index.ToString() ? name.Substring(0, hash) : name;
+        return Engine.AllObjects().Where(go => go.name == plain && go.activeInHierarchy).ElementAtOrDefault(index - 1)
+            ?? throw new ArgumentException($"No active object named {name}");
     }
 
     /// <summary>
-    /// The screen's plain stand-in: each object's place, and what a player would see on it.
+    /// The screen's plain stand-in: each object's place, and what a player would see on it and in it.
     /// </summary>
     private static void Show(string[] names)
     {
         var shown = names.Length > 0
             ? names.Select(Find)
-            : Engine.AllObjects().Where(go => go.activeInHierarchy && (go.GetComponent<Selectable>() != null || go.GetComponent<TMP_Text>() != null));
+            : Engine.AllObjects().Where(go => go.activeInHierarchy && (go.GetComponent<Selectable>() != null
+                || (go.GetComponent<TMP_Text>() != null && go.transform.parent?.GetComponent<Selectable>() == null)));
+        var seen = new System.Collections.Generic.Dictionary<string, int>();
         foreach (GameObject go in shown)
         {
-            string text = go.GetComponent<TMP_Text>() is TMP_Text label ? $" \"{label.text}\"" : "";
+            seen[go.name] = seen.TryGetValue(go.name, out int count) ? count + 1 : 1;
+            string name = seen[go.name] > 1 ? $"{go.name}#{seen[go.name]}" : go.name;
             string control = go.GetComponent<Selectable>() is Selectable s ? $" [{s.GetType().Name}{(s.interactable ? "" : ", off")}{State(s)}]" : "";
-            Console.WriteLine($"[Host] {go.name} at {go.transform.position}{control}{text}");
+            Console.WriteLine($"[Host] {name} at {go.transform.position}{control}{Looks(go, "")}");
         }
+    }
+
+    /// <summary>
+    /// The texts and pictures on an object and its active children.
+    /// </summary>
+    private static string Looks(GameObject go, string path)
+    {
+        string looks = go.GetComponent<TMP_Text>() is TMP_Text label ? $" {path}\"{label.text}\"" : "";
+        if (go.GetComponent<Image>()?.sprite is Sprite sprite) looks += $" {path}<{sprite.name}>";
+        if (go.GetComponent<SpriteRenderer>()?.sprite is Sprite drawn) looks += $" {path}<{drawn.name}>";
+        foreach (Transform child in go.transform)
+        {
+            if (child.gameObject.activeSelf && child.GetComponent<Selectable>() == null) looks += Looks(child.gameObject, child.name + "=");
+        }
+        return looks;
     }
 
     private static string State(Selectable s)

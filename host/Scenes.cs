@@ -11,7 +11,8 @@ public static class Scenes
 {
     private static readonly Dictionary<string, Action<GameAssets>> builders = new Dictionary<string, Action<GameAssets>>
     {
-        ["MainMenu"] = MainMenuScene.Build
+        ["MainMenu"] = MainMenuScene.Build,
+        ["Game"] = GameScene.Build
     };
 
     private static bool bootstrapPending;

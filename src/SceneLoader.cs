@@ -81,6 +81,9 @@ public static class SceneLoader
     private static void Load(string sceneName)
     {
         Debug.Log($"[SceneLoader] Loading scene: {sceneName}");
+        // A pause left by the game's menu would otherwise freeze the next scene's timers, such as the
+        // menu music's delay.
+        Time.timeScale = 1f;
         SceneManager.LoadScene(sceneName);
     }
 }

@@ -55,6 +55,40 @@ public abstract class EngineTest : IDisposable
         Engine.Step();
     }
 
+    protected static bool RunUntil(Func<bool> done, float seconds = 20f)
+    {
+        float end = Time.unscaledTime + seconds;
+        while (!done() && Time.unscaledTime < end) Engine.Step();
+        return done();
+    }
+
+    private static readonly KeyCode[] Arrows = { KeyCode.W, KeyCode.A, KeyCode.S, KeyCode.D };
+
+    /// <summary>
+    /// Holds WASD toward the target each frame, as a player would, until done or the time is up.
+    /// </summary>
+    protected static bool Steer(Transform who, Func<Vector3> target, Func<bool> done, float seconds = 20f)
+    {
+        float end = Time.unscaledTime + seconds;
+        while (!done() && Time.unscaledTime < end)
+        {
+            Vector3 d = target() - who.position;
+            Hold(KeyCode.D, d.x > 0.05f);
+            Hold(KeyCode.A, d.x < -0.05f);
+            Hold(KeyCode.W, d.y > 0.05f);
+            Hold(KeyCode.S, d.y < -0.05f);
+            Engine.Step();
+        }
+        foreach (KeyCode key in Arrows) Input.ReleaseKey(key);
+        return done();
+    }
+
+    private static void Hold(KeyCode key, bool down)
+    {
+        if (down) Input.PressKey(key);
+        else Input.ReleaseKey(key);
+    }
+
     protected static AudioClip Clip(string name, float seconds = 1f) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 
     protected static T Asset<T>(params (string field, object value)[] fields) where T : ScriptableObject

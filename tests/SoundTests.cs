@@ -72,4 +72,56 @@ public class SoundTests : EngineTest
         Engine.Run(2);
         Assert.False(beats.IsRunning);
     }
+
+    [Fact]
+    public void GameEventsPlayTheirEffectsOnAPoolOfThreeSources()
+    {
+        Start("MainMenu");
+        EventBus.TriggerGirlWin();
+        EventBus.TriggerEnemyLoose();
+        EventBus.TriggerGameStageStarted();
+        EventBus.TriggerWin();
+
+        Assert.Equal(new[] { "sfx_GirlWin", "sfx_EnemyLoose", "sfx_RoomAdded", "sfx_GlobalWin" }, PlayedSince(0));
+        Assert.Equal(3, Engine.Played.Select(p => p.Source).Distinct().Count());
+        Assert.Same(Engine.Played[0].Source, Engine.Played[3].Source);
+        Assert.Contains(Logs, l => l.text.Contains("All audio sources busy"));
+
+        Engine.RunSeconds(1.1f);
+        EventBus.TriggerGirlLoose();
+        EventBus.TriggerEnemyWin();
+        Assert.Equal(new[] { "sfx_GirlLoose", "sfx_EnemyWin" }, PlayedSince(4));
+    }
+
+    [Fact]
+    public void AmbientSoundsComeAfterRandomPausesUntilStopped()
+    {
+        Start("Game");
+        AmbientSoundPlayer ambient = Find("Ambient").GetComponent<AmbientSoundPlayer>();
+        ambient.SetInterval(1f, 2f);
+        ambient.RestartAmbientSound();
+        int before = Engine.Played.Count;
+        Engine.RunSeconds(10.05f);
+        var sounds = PlayedSince(before).Where(c => c.StartsWith("ambient_")).ToList();
+        Assert.InRange(sounds.Count, 5, 10);
+        Assert.All(sounds, c => Assert.Contains(c, Scenes.Assets.AmbientClips.Select(a => a.name)));
+
+        ambient.StopAmbientSound();
+        before = Engine.Played.Count;
+        Engine.RunSeconds(5f);
+        Assert.DoesNotContain(PlayedSince(before), c => c.StartsWith("ambient_"));
+    }
+
+    [Fact]
+    public void AmbientSoundsLoadFromResourcesWhenTheInspectorHasNone()
+    {
+        Resources.Add("Audio/Ambient", Clip("from_resources", 1f));
+        var go = new GameObject("Ambient");
+        go.SetActive(false);
+        go.AddComponent<AmbientSoundPlayer>().SetInterval(0.5f, 0.5f);
+        go.SetActive(true);
+        Engine.RunSeconds(0.6f);
+
+        Assert.Equal(new[] { "from_resources" }, PlayedSince(0));
+    }
 }
