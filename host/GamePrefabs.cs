@@ -19,6 +19,8 @@ public class GamePrefabs
     public readonly CharacterData GhostData = Make.Asset<CharacterData>("GhostData",
         ("moveSpeed", 6f), ("maxHealth", 1), ("characterName", "Ghost"), ("reloadTime", 1f));
 
+    public readonly DeathCircleData DeathCircleData = Make.Asset<DeathCircleData>("DeathCircleData", ("speed", 8f), ("lifetime", 3f));
+
     public readonly GameObject Girl;
     public readonly GameObject Ghost;
     public readonly GameObject Cell;
@@ -41,8 +43,15 @@ public class GamePrefabs
         Girl.AddComponent<Light2D>();
         Girl.AddComponent<Rigidbody2D>();
 
+        GameObject deathCircle = Engine.Prefab("DeathCircle");
+        deathCircle.tag = "DeathCircle";
+        Make.Add<SpriteRenderer>(deathCircle, ("spriteValue", Make.Sprite("death_circle")));
+        Make.Add<CircleCollider2D>(deathCircle, ("trigger", true), ("radiusValue", 0.5f));
+        Make.Add<DeathCircle>(deathCircle, ("data", DeathCircleData));
+
         Ghost = Character("Ghost", "Enemy", "ghost");
-        Make.Add<EnemyCharacter>(Ghost, ("characterConfig", GhostData), ("outlineRenderer", Ghost.transform.Find("Outline").GetComponent<SpriteRenderer>()));
+        Make.Add<EnemyCharacter>(Ghost, ("characterConfig", GhostData), ("outlineRenderer", Ghost.transform.Find("Outline").GetComponent<SpriteRenderer>()),
+            ("deathCirclePrefab", deathCircle));
 
         Cell = Engine.Prefab("Cell");
         Cell.AddComponent<RectTransform>().sizeDelta = new Vector2(CellSize, CellSize);

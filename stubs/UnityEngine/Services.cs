@@ -11,6 +11,7 @@ namespace UnityEngine
     public static class Time
     {
         internal static double timeValue;
+        internal static double fixedTimeValue;
         internal static double unscaledTimeValue;
         private static float frameDelta;
         private static float unscaledFrameDelta;
@@ -18,7 +19,10 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
-        public static float time => (float)timeValue;
+        /// <summary>
+        /// Inside FixedUpdate, the time of the fixed step.
+        /// </summary>
+        public static float time => (float)(Engine.InFixedStep ? fixedTimeValue : timeValue);
         public static float unscaledTime => (float)unscaledTimeValue;
         public static float deltaTime => Engine.InFixedStep ? fixedDeltaTime : frameDelta;
         public static float unscaledDeltaTime => unscaledFrameDelta;
@@ -34,7 +38,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            timeValue = unscaledTimeValue = 0;
+            timeValue = unscaledTimeValue = fixedTimeValue = 0;
             frameDelta = unscaledFrameDelta = 0f;
             frameCount = 0;
             timeScale = 1f;
