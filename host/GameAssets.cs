@@ -37,6 +37,8 @@ public class GameAssets
 
     public readonly GamePrefabs Prefabs = new GamePrefabs();
 
+    public readonly UpgradeList Upgrades = UpgradeScene.Upgrades();
+
     public readonly AudioMixer Mixer;
     public readonly AudioMixerGroup MusicGroup;
     public readonly AudioMixerGroup SfxGroup;

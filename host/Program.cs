@@ -162,7 +162,7 @@ public static class Program
         {
             seen[go.name] = seen.TryGetValue(go.name, out int count) ? count + 1 : 1;
             string name = seen[go.name] > 1 ? $"{go.name}#{seen[go.name]}" : go.name;
-            string control = go.GetComponent<Selectable>() is Selectable s ? $" [{s.GetType().Name}{(s.interactable ? "" : ", off")}{State(s)}]" : "";
+            string control = go.GetComponent<Selectable>() is Selectable s ? $" [{s.GetType().Name}{(s.interactable ? "" : ", disabled")}{State(s)}]" : "";
             Console.WriteLine($"[Host] {name} at {go.transform.position}{control}{Looks(go, "")}");
         }
     }

@@ -12,7 +12,8 @@ public static class Scenes
     private static readonly Dictionary<string, Action<GameAssets>> builders = new Dictionary<string, Action<GameAssets>>
     {
         ["MainMenu"] = MainMenuScene.Build,
-        ["Game"] = GameScene.Build
+        ["Game"] = GameScene.Build,
+        ["Upgrade"] = UpgradeScene.Build
     };
 
     private static bool bootstrapPending;
