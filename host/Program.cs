@@ -25,7 +25,7 @@ public static class Program
   scroll <amount>     turn the mouse wheel (positive zooms in)
   slider <name> <v>   set a slider to a step
   choose <name> <i>   choose option i of a dropdown
-  show [name ...]     where the named objects are; without names, the controls and texts on screen
+  show [name ...]     where the named objects are; without names, the controls, texts and pictures on screen
   scene               the active scene and game state
   help | quit";
 
@@ -156,7 +156,7 @@ public static class Program
         var shown = names.Length > 0
             ? names.Select(Find)
             : Engine.AllObjects().Where(go => go.activeInHierarchy && (go.GetComponent<Selectable>() != null
-                || (go.GetComponent<TMP_Text>() != null && go.transform.parent?.GetComponent<Selectable>() == null)));
+                || ((go.GetComponent<TMP_Text>() != null || go.GetComponent<Image>()?.sprite != null) && go.transform.parent?.GetComponent<Selectable>() == null)));
         var seen = new System.Collections.Generic.Dictionary<string, int>();
         foreach (GameObject go in shown)
         {

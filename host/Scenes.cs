@@ -13,7 +13,12 @@ public static class Scenes
     {
         ["MainMenu"] = MainMenuScene.Build,
         ["Game"] = GameScene.Build,
-        ["Upgrade"] = UpgradeScene.Build
+        ["Upgrade"] = UpgradeScene.Build,
+        ["ComicStart"] = ComicScene.ComicStart,
+        ["ComicWin"] = ComicScene.ComicWin,
+        ["ComicWinBad"] = ComicScene.ComicWinBad,
+        ["ComicWinGood"] = ComicScene.ComicWinGood,
+        ["Titres"] = ComicScene.Titres
     };
 
     private static bool bootstrapPending;
