@@ -34,7 +34,7 @@ public static class ComicScene
         {
             last = Ui.Panel("Choice", canvas);
             last.SetActive(false);
-            Make.Add<WinChoice>(manager, ("BadBtn", LocalizedButton("Bad", last.transform, -200f, "UI_bad")), ("GoodBtn", LocalizedButton("Good", last.transform, 200f, "UI_good")));
+            Make.Add<WinChoice>(manager, ("BadBtn", Ui.LocalizedButton("Bad", last.transform, "UI_bad", -200f)), ("GoodBtn", Ui.LocalizedButton("Good", last.transform, "UI_good", 200f)));
         }
 
         var chapters = new[]
@@ -43,14 +43,7 @@ public static class ComicScene
             Chapter("End", Step(1.5f, Show(frames[2])), Step(0f, Show(last), new Change { target = frames[2], active = true, sprite = Make.Sprite(scene + "_frame3_after") }))
         };
         Make.Set(manager.AddComponent<ComicManager>(), ("chapters", chapters), ("destination", destination),
-            ("nextButton", LocalizedButton("Next", canvas, 600f, "UI_next", -400f)), ("finishButton", LocalizedButton("Finish", canvas, 600f, "UI_finish", -400f)));
-    }
-
-    private static Button LocalizedButton(string name, Transform parent, float x, string key, float y = 0f)
-    {
-        Button button = Ui.Button(name, parent, x, y);
-        Make.Add<LocalizedText>(button.transform.Find("Label").gameObject, ("entryKey", key));
-        return button;
+            ("nextButton", Ui.LocalizedButton("Next", canvas, "UI_next", 600f, -400f)), ("finishButton", Ui.LocalizedButton("Finish", canvas, "UI_finish", 600f, -400f)));
     }
 
     private static Sprite[] Sprites(string name, int count)

@@ -18,7 +18,8 @@ public static class Scenes
         ["ComicWin"] = ComicScene.ComicWin,
         ["ComicWinBad"] = ComicScene.ComicWinBad,
         ["ComicWinGood"] = ComicScene.ComicWinGood,
-        ["Titres"] = ComicScene.Titres
+        ["Titres"] = ComicScene.Titres,
+        ["Tutorial"] = TutorialScene.Build
     };
 
     private static bool bootstrapPending;

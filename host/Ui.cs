@@ -48,6 +48,16 @@ public static class Ui
     }
 
     /// <summary>
+    /// A plain Button whose label comes from the string table.
+    /// </summary>
+    public static Button LocalizedButton(string name, Transform parent, string key, float x = 0f, float y = 0f)
+    {
+        Button button = Button(name, parent, x, y);
+        Make.Add<LocalizedText>(button.transform.Find("Label").gameObject, ("entryKey", key));
+        return button;
+    }
+
+    /// <summary>
     /// A menu button: a Button with a label, whose UIButton runs the action and localizes the label.
     /// </summary>
     public static UIButton ActionButton(string name, Transform parent, ButtonAction action, float x = 0f, float y = 0f, string customKey = null)

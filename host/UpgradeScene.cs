@@ -42,8 +42,7 @@ public static class UpgradeScene
             ("valueText", Ui.Text("Value", card.transform, "", 0f, 0f)), ("costText", Ui.Text("Cost", card.transform, "", 0f, -60f)),
             ("descriptionText", Ui.Text("Description", card.transform, "", 0f, -120f)));
 
-        Button apply = Ui.Button("Apply", panel.transform, 150f, -250f);
-        Make.Add<LocalizedText>(apply.transform.Find("Label").gameObject, ("entryKey", "UI_apply"));
+        Button apply = Ui.LocalizedButton("Apply", panel.transform, "UI_apply", 150f, -250f);
         UIButton restart = Ui.ActionButton("Restart", panel.transform, ButtonAction.Restart, -150f, -250f, "UI_restart");
 
         Make.Add<UpgradePanel>(panel, ("buttonContainer", cards), ("upgradePrefab", card), ("upList", assets.Upgrades),

@@ -30,7 +30,7 @@ public class GameScreenTests : GameTest
 
         Assert.True(GhostCatchesGirl("Ghost_2"));
         Assert.Equal(Color.white, camera.backgroundColor);
-        Assert.True(GirlAroundToKey(ghost.position));
+        Assert.True(GirlAroundToKey());
         Assert.False(Shown("FearPanel") || Shown("TimerPanel") || Shown("TurnPanel") || Shown("FillerPanel"));
         Assert.Equal(Color.black, camera.backgroundColor);
 

@@ -12,9 +12,9 @@ public abstract class GameTest : EngineTest
 {
     protected readonly List<string> Events = new List<string>();
 
-    protected void StartGame()
+    protected void StartGame(string scene = "Game")
     {
-        Start("Game");
+        Start(scene);
         EventBus.OnStartMainCharTurn += () => Events.Add("girl turn");
         EventBus.OnStartEnemyTurn += () => Events.Add("ghost turn");
         EventBus.OnPlayerWin += () => Events.Add("win");
@@ -51,9 +51,8 @@ public abstract class GameTest : EngineTest
     protected void PlayFirstStage()
     {
         Assert.True(GirlToKey());
-        Vector3 ghostSpawn = Find("Ghost_2").transform.position;
         Assert.True(GhostCatchesGirl("Ghost_2"));
-        Assert.True(GirlAroundToKey(ghostSpawn));
+        Assert.True(GirlAroundToKey());
         Assert.Equal("stage end", Events[^1]);
     }
 
@@ -78,27 +77,48 @@ public abstract class GameTest : EngineTest
     }
 
     /// <summary>
-    /// Waits for the replaying ghosts to stop, then walks beside the straight line, on the side away
-    /// from the ghost's spawn, and on to the key.
+    /// Waits for the replaying ghosts to stop, then walks beside the straight line to the key, on the
+    /// side farther from where they stopped.
     /// </summary>
-    protected bool GirlAroundToKey(Vector3 ghostSpawn)
+    protected bool GirlAroundToKey()
     {
         int n = Events.Count;
-        return GirlAround(ghostSpawn, Find("Key").transform.position, () => Since(n, "win")) && !Since(n, "loss");
+        return GirlAround(Find("Key").transform.position, () => Since(n, "win")) && !Since(n, "loss");
     }
 
-    protected bool GirlAround(Vector3 ghostSpawn, Vector3 key, Func<bool> done)
+    protected bool GirlAround(Vector3 target, Func<bool> done)
     {
-        int n = Events.Count;
-        Engine.RunSeconds(3f);
-        Vector3 start = Girl.position;
-        Vector3 along = (key - start).normalized;
-        var side = new Vector3(-along.y, along.x, 0f);
-        if ((ghostSpawn.x - start.x) * side.x + (ghostSpawn.y - start.y) * side.y > 0f) side = -side;
-        foreach (Vector3 point in new[] { start + side * 2.5f, key + side * 2.5f - along * 2f })
+        List<Transform> replaying = Engine.AllObjects().Where(go => go.name.StartsWith("Ghost_") && go.activeInHierarchy).Select(go => go.transform).ToList();
+        List<Vector3> ghosts = null;
+        int still = 0;
+        RunUntil(() =>
         {
-            Steer(Girl, () => point, () => (Girl.position - point).magnitude < 0.2f || Since(n, "loss"));
+            List<Vector3> now = replaying.Select(g => g.position).ToList();
+            still = ghosts != null && now.SequenceEqual(ghosts) ? still + 1 : 0;
+            ghosts = now;
+            return still >= 10;
+        }, 8f);
+
+        Vector3 start = Girl.position;
+        Vector3 along = (target - start).normalized;
+        var side = new Vector3(-along.y, along.x, 0f) * 2.5f;
+        if (Clearance(ghosts, start - side, target - side) > Clearance(ghosts, start + side, target + side)) side = -side;
+        foreach (Vector3 point in new[] { start + side, target + side - along * 2f })
+        {
+            Steer(Girl, () => point, () => (Girl.position - point).magnitude < 0.2f || done());
         }
-        return Steer(Girl, () => key, done);
+        return Steer(Girl, () => target, done);
+    }
+
+    private static float Clearance(List<Vector3> ghosts, Vector3 from, Vector3 to)
+    {
+        float least = float.MaxValue;
+        foreach (Vector3 g in ghosts)
+        {
+            Vector3 d = to - from;
+            float t = Mathf.Clamp01(((g.x - from.x) * d.x + (g.y - from.y) * d.y) / (d.x * d.x + d.y * d.y));
+            least = Mathf.Min(least, (from + d * t - g).magnitude);
+        }
+        return least;
     }
 }

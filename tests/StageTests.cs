@@ -51,7 +51,7 @@ public class StageTests : GameTest
         Aim(oldKey);
         LeftClick();
         int played = Engine.Played.Count;
-        Assert.True(GirlAround(Find("Ghost_2").transform.position, Find("Exit").transform.position, () => SceneManager.GetActiveScene().name == "ComicWin"));
+        Assert.True(GirlAround(Find("Exit").transform.position, () => SceneManager.GetActiveScene().name == "ComicWin"));
 
         Assert.Equal("ComicWin", SceneManager.GetActiveScene().name);
         Assert.Contains("sfx_GlobalWin", PlayedSince(played));
@@ -116,7 +116,7 @@ public class StageTests : GameTest
         Assert.Equal("stage start", Events[^1]);
 
         Vector3 newSpawn = corridor.Find("Spawns/Spawn1").position;
-        Assert.True(GirlAroundToKey(Find("Ghost_2").transform.position));
+        Assert.True(GirlAroundToKey());
         Assert.Equal(newSpawn, Find("Ghost_4").transform.position);
     }
 }

@@ -30,7 +30,7 @@ public class TurnTests : GameTest
         Assert.Equal("loss", Events[n]);
         Assert.DoesNotContain("ghost turn", Events.GetRange(n, Events.Count - n));
 
-        Assert.True(GirlAroundToKey(ghostSpawn));
+        Assert.True(GirlAroundToKey());
         Assert.Equal("stage end", Events[^1]);
     }
 

@@ -11,6 +11,9 @@ namespace TurnBasedGame
     /// Runs the alternating turns: heroine, then a new ghost, each later replaying what was
     /// recorded. Frame counter drives replay indexing.
     /// </summary>
+    // Runs after the characters, so they read a frame before it is counted and a replay starts with
+    // the first recorded frame.
+    [DefaultExecutionOrder(100)]
     public class TurnManager : MonoBehaviour
     {
         [Header("Game Settings")]

@@ -59,4 +59,18 @@ namespace UnityEngine
             types = new[] { requiredComponent, requiredComponent2 };
         }
     }
+
+    /// <summary>
+    /// Components of a higher order get their Start, FixedUpdate and Update after those of a lower one.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DefaultExecutionOrder : Attribute
+    {
+        public readonly int order;
+
+        public DefaultExecutionOrder(int order)
+        {
+            this.order = order;
+        }
+    }
 }
