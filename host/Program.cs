@@ -17,7 +17,7 @@ public static class Program
   wait <seconds>      run frames for that many seconds
   press <key>         press and release a key (W A S D F R Space Escape, arrows)
   hold <key> <n>      hold a key for n frames
-  click <name>        click the named control or object
+  click <name>        click the named control; name#2 is the second of that name, as 'show' lists them
   hover <name>        move the pointer over the named control
   mouse <x> <y>       put the mouse at a screen point (1920 x 1080, origin bottom left)
   aim <name>          put the mouse over the named object
@@ -141,9 +141,10 @@ public static class Program
     /// </summary>
     private static GameObject Find(string name)
     {
+        string plain = name;
         int hash = name.LastIndexOf('#');
-        int index = hash > 0 && int.TryParse(name.Substring(hash + 1), out int n) ? n : 1;
-        string plain = hash > 0 && index > 0 && name.Substring(hash + 1) == index.ToString() ? name.Substring(0, hash) : name;
+        if (hash <= 0 || !int.TryParse(name.Substring(hash + 1), out int index)) index = 1;
+        else plain = name.Substring(0, hash);
         return Engine.AllObjects().Where(go => go.name == plain && go.activeInHierarchy).ElementAtOrDefault(index - 1)
             ?? throw new ArgumentException($"No active object named {name}");
     }

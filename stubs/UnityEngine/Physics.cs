@@ -31,7 +31,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        [SerializeField] private Vector2 sizeValue = Vector2.one;
+        [SerializeField] private Vector2 sizeValue = new Vector2(1f, 1f);
 
         public Vector2 size
         {
@@ -84,8 +84,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
     }
 
     public static class Physics2D
@@ -123,8 +121,8 @@ namespace UnityEngine
                 }
                 else if (a.GetComponent<Rigidbody2D>() != null || b.GetComponent<Rigidbody2D>() != null)
                 {
-                    SendAll(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a });
-                    SendAll(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b });
+                    SendAll(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b });
+                    SendAll(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a });
                 }
             }
         }

@@ -107,7 +107,6 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
 
         /// <summary>
         /// Ends the host's frame loop.
@@ -231,7 +230,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
