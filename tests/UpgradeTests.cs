@@ -68,6 +68,7 @@ public class UpgradeTests : EngineTest
         UpgradeSceneWithCoins(1);
         Assert.All(Cards(), card => Assert.False(card.interactable));
         Assert.False(Find("Apply").GetComponent<Button>().interactable);
+        Assert.Equal("Restart", Find("Restart").GetComponentInChildren<TMP_Text>().text);
 
         Click("Restart");
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
