@@ -66,6 +66,7 @@ public class MusicAudioManager : MonoBehaviour
 
     private void PlayComicMusic()
     {
+        CancelInvoke(nameof(PlayMenuMusic));
         PlayMusic(MusicType.ComicMusic, 0.5f);
     }
 
@@ -116,6 +117,7 @@ public class MusicAudioManager : MonoBehaviour
     /// </summary>
     private void PlayGameMusic()
     {
+        CancelInvoke(nameof(PlayMenuMusic));
         if (gameMusicPlaylist != null && gameMusicPlaylist.TrackCount > 0)
         {
             PlayPlaylist(gameMusicPlaylist, 0.5f);

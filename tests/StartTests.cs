@@ -73,9 +73,12 @@ public class StartTests : EngineTest
     [Fact]
     public void MusicFollowsTheState()
     {
-        Scenes.Start("Game");
-        Engine.RunSeconds(1f);
+        Scenes.Start();
+        Engine.Step();
+        SceneLoader.StartGame();
+        Engine.RunSeconds(3.5f);
         Assert.Contains("game_track_1", PlayedSince(0));
+        Assert.DoesNotContain("menu_theme", PlayedSince(0));
 
         int before = Engine.Played.Count;
         SceneLoader.StartComicStart();
