@@ -16,7 +16,8 @@ public class MusicPlayer : MonoBehaviour
 
     private MusicType currentMusicType;
     /// <summary>
-    /// Guards both crossfade coroutines; a second fade requested mid-fade is dropped, not queued.
+    /// Guards both crossfade coroutines; a second fade requested mid-fade waits for the running one, so
+    /// the last request is what is heard.
     /// </summary>
     private bool isFading;
 
@@ -96,9 +97,9 @@ public class MusicPlayer : MonoBehaviour
     }
     IEnumerator CrossfadeToTrack(MusicTrack newTrack, float duration)
     {
-        // While a fade runs, the new track is ignored entirely, including its type.
-        if (isFading)
-            yield break;
+        // While a fade runs, the new track waits for it to end.
+        while (isFading)
+            yield return null;
 
         isFading = true;
 
@@ -110,7 +111,7 @@ public class MusicPlayer : MonoBehaviour
 
         while (elapsed < duration)
         {
-            elapsed += Time.deltaTime;
+            elapsed += Time.unscaledDeltaTime;
             // t can exceed 1 on the last frame; Mathf.Lerp clamps it, so volumes never overshoot.
             float t = elapsed / duration;
             currentSource.volume = Mathf.Lerp(startVolumeCurrent, 0f, t);
@@ -182,7 +183,7 @@ public class MusicPlayer : MonoBehaviour
 
         while (elapsed < duration)
         {
-            elapsed += Time.deltaTime;
+            elapsed += Time.unscaledDeltaTime;
             float t = elapsed / duration;
             currentSource.volume = Mathf.Lerp(startVolume, 0f, t);
             yield return null;
@@ -297,8 +298,8 @@ public class MusicPlayer : MonoBehaviour
 
     IEnumerator CrossfadeToClip(AudioClip newClip, float targetVolume, float duration, bool loop)
     {
-        if (isFading)
-            yield break;
+        while (isFading)
+            yield return null;
 
         isFading = true;
 
@@ -310,7 +311,7 @@ public class MusicPlayer : MonoBehaviour
 
         while (elapsed < duration)
         {
-            elapsed += Time.deltaTime;
+            elapsed += Time.unscaledDeltaTime;
             float t = elapsed / duration;
             currentSource.volume = Mathf.Lerp(startVolumeCurrent, 0f, t);
             nextSource.volume = Mathf.Lerp(0f, targetVolume, t);

@@ -15,6 +15,8 @@ public class SoundTests : EngineTest
 
     private static AudioSource Audible(string clip) => Engine.Played.Last(p => p.Clip.name == clip).Source;
 
+    private static string[] Heard() => Engine.Played.Select(p => p.Source).Distinct().Where(s => s.isPlaying).Select(s => s.clip.name).ToArray();
+
     [Fact]
     public void StateEventCrossfadesToItsTrackAndPlaylistMovesOnAndSkips()
     {
@@ -38,10 +40,26 @@ public class SoundTests : EngineTest
         Engine.RunSeconds(1.75f);
         Assert.True(Audible("game2").isPlaying);
 
+        // A skip while paused fades at once, and a state asked for during that fade follows it.
+        Time.timeScale = 0f;
         manager.NextPlaylistTrack(0.5f);
+        Engine.RunSeconds(0.25f);
+        EventBus.TriggerComicStart();
+        Engine.RunSeconds(1.1f);
+        Assert.Contains("game3", PlayedSince(0));
+        Assert.Equal(new[] { "comic" }, Heard());
+        Assert.Equal(0.8f, Audible("comic").volume, 3);
+
+        // Two skips in one crossfade end on the second.
+        Time.timeScale = 1f;
+        EventBus.TriggerGameStart();
         Engine.RunSeconds(0.6f);
-        Assert.False(Audible("game2").isPlaying);
-        Assert.True(Audible("game3").isPlaying);
+        int before = Engine.Played.Count;
+        manager.NextPlaylistTrack(0.5f);
+        manager.NextPlaylistTrack(0.5f);
+        Engine.RunSeconds(1.1f);
+        Assert.Equal(new[] { "game2", "game3" }, PlayedSince(before));
+        Assert.Equal(new[] { "game3" }, Heard());
 
         Engine.RunSeconds(2f);
         Assert.DoesNotContain(Engine.Played, p => p.Source.isPlaying);
