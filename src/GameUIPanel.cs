@@ -19,6 +19,7 @@ public class GameUIPanel : MonoBehaviour
     [SerializeField] private GameObject gamePanel;
 
     private bool is_game = true;
+    private bool is_build = false;
 
 
     private void Start()
@@ -68,7 +69,8 @@ public class GameUIPanel : MonoBehaviour
     private void HideMenu() {
         menuPanel.SetActive(false);
         gamePanel.SetActive(true);
-        SetPause(false);
+        // The build stage keeps time stopped until a room is placed.
+        SetPause(is_build);
         is_game = true;
     }
 
@@ -101,6 +103,7 @@ public class GameUIPanel : MonoBehaviour
     void OnStartBuildStage()
     {
         // In the build stage every in-game panel is hidden, filler included.
+        is_build = true;
         fearPanel.SetActive(false);
         timerPanel.SetActive(false);
         turnPanel.SetActive(false);
@@ -109,6 +112,7 @@ public class GameUIPanel : MonoBehaviour
 
     void OnStartGameStage()
     {
+        is_build = false;
         fearPanel.SetActive(true);
         timerPanel.SetActive(true);
         turnPanel.SetActive(true);

@@ -33,6 +33,9 @@ public class GameScreenTests : GameTest
         Assert.True(GirlAroundToKey());
         Assert.False(Shown("FearPanel") || Shown("TimerPanel") || Shown("TurnPanel") || Shown("FillerPanel"));
         Assert.Equal(Color.black, camera.backgroundColor);
+        Press(KeyCode.Escape);
+        Press(KeyCode.Escape);
+        Assert.Equal(0f, Time.timeScale);
 
         Vector3 before = camera.transform.position;
         Input.PressKey(KeyCode.D);
