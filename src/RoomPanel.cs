@@ -83,9 +83,9 @@ public class RoomPanel : MonoBehaviour
 
     private bool ValidateRoom(RoomConfig Room, Dictionary<(int i, int j), ConstrainedConfiguration> configs)
     {
-        // A room with negative cost is refused when start coins plus winScore cannot cover it,
-        // e.g. 3 + 2 against cost -6.
-        if (Room.cost<0 && (startCoins+gameManager.winScore < (-Room.cost)))
+        // A room whose charged cost (cost plus scoreUp) is negative is refused when start coins
+        // plus winScore cannot cover it, e.g. 3 + 2 against a charged cost of -6.
+        if (Room.cost+scoreUp<0 && (startCoins+gameManager.winScore < (-(Room.cost+scoreUp))))
         {
             Debug.Log($"Room {Room.roomPrefab.name} unavailable due cost");
             return false;
@@ -231,7 +231,7 @@ public class RoomPanel : MonoBehaviour
 
             // Uses the same affordability rule as ValidateRoom but only greys the button out,
             // keeping it visible.
-            if (gameManager && Room.cost < 0 && (startCoins + gameManager.winScore < (-Room.cost)))
+            if (gameManager && Room.cost + scoreUp < 0 && (startCoins + gameManager.winScore < (-(Room.cost + scoreUp))))
             {
                 buttonObj.SetInactive();
             }

@@ -21,6 +21,7 @@ public class StageTests : GameTest
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Find("Placement").activeSelf);
         Assert.Equal(1, GameManager.Instance.stage);
+        Assert.False(RoomButton("-1").GetComponent<Button>().interactable);
 
         Engine.Click(RoomButton("+2"));
         Engine.Step();
@@ -87,11 +88,13 @@ public class StageTests : GameTest
     [Fact]
     public void ShopOffersRoomsThatFollowTheMouseTurnRefundAndPlaceWhereTheyFit()
     {
+        // One saved coin pays for the Hall (cost -2) only with iterCost 1 added, as its button shows.
+        new RuntimeGameData(new GameAssets().GameData) { coins = 1 }.SaveToPrefs();
         StartGame();
         Vector3 freeCell = Find("Key").transform.position;
         PlayFirstStage();
         Assert.Equal(3, Find("Buttons").transform.childCount);
-        Assert.False(RoomButton("-1").GetComponent<Button>().interactable);
+        Assert.True(RoomButton("-1").GetComponent<Button>().interactable);
 
         Engine.Click(RoomButton("-1"));
         Engine.Click(RoomButton("+2"));
