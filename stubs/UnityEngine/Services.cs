@@ -207,7 +207,7 @@ namespace UnityEngine
         /// <summary>
         /// Where Save writes; a test points it at a file of its own.
         /// </summary>
-        public static string FilePath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity-host", "playerprefs.json");
+        public static string FilePath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity-host", "playerprefs.json");
 
         private static Dictionary<string, JsonElement> Values
         {
