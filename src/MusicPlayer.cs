@@ -29,6 +29,7 @@ public class MusicPlayer : MonoBehaviour
     private bool isPlayingPlaylist;
     private Coroutine trackEndCoroutine;
     private bool isWaitingForTrackEnd;
+    private bool isPaused;
 
     public MusicType GetCurrentMusic() { return currentMusicType; }
 
@@ -197,11 +198,13 @@ public class MusicPlayer : MonoBehaviour
     public void PauseMusic()
     {
         currentSource.Pause();
+        isPaused = true;
     }
 
     public void ResumeMusic()
     {
         currentSource.UnPause();
+        isPaused = false;
     }
 
     public void SetVolume(float volume, MusicType? type = null)
@@ -353,9 +356,8 @@ public class MusicPlayer : MonoBehaviour
 
     private IEnumerator WaitForTrackEnd()
     {
-        // A paused source reports not playing, so pausing during a playlist skips to the next
-        // track.
-        while (currentSource.isPlaying)
+        // A paused source reports not playing, so the check also waits while the music is paused.
+        while (currentSource.isPlaying || isPaused)
             yield return null;
 
         isWaitingForTrackEnd = false;

@@ -37,6 +37,15 @@ public class SoundTests : EngineTest
         Assert.True(Audible("game1").isPlaying);
         Assert.DoesNotContain("game2", PlayedSince(0));
 
+        // Paused music holds the playlist on its track, and resumes it where it stopped.
+        manager.PauseMusic();
+        int paused = Engine.Played.Count;
+        Engine.RunSeconds(3f);
+        Assert.Empty(Heard());
+        manager.ResumeMusic();
+        Assert.Equal(new[] { "game1" }, Heard());
+        Assert.Empty(PlayedSince(paused));
+
         Engine.RunSeconds(1.75f);
         Assert.True(Audible("game2").isPlaying);
 
