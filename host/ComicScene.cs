@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The comics and the titles: two short chapters of frames each, with Next between them and Finish to
 /// the scene a designer chose. The first frame is animated, the second turns; ComicWin ends on the
-/// choice between the endings instead of a destination.
+/// choice between the endings, shown in place of Finish, instead of a destination.
 /// </summary>
 public static class ComicScene
 {
@@ -30,11 +30,19 @@ public static class ComicScene
         Make.Add<SpriteAnimator>(frames[2], ("frames", Sprites(scene + "_frame3", 2)), ("frameDelay", 0.5f));
 
         GameObject last = frames[3];
+        Button finish;
         if (endsOnChoice)
         {
             last = Ui.Panel("Choice", canvas);
             last.SetActive(false);
             Make.Add<WinChoice>(manager, ("BadBtn", Ui.LocalizedButton("Bad", last.transform, "UI_bad", -200f)), ("GoodBtn", Ui.LocalizedButton("Good", last.transform, "UI_good", 200f)));
+            // The choice is what the comic shows as it ends; the panel itself is not pressed.
+            finish = last.AddComponent<Button>();
+            finish.interactable = false;
+        }
+        else
+        {
+            finish = Ui.LocalizedButton("Finish", canvas, "UI_finish", 600f, -400f);
         }
 
         var chapters = new[]
@@ -43,7 +51,7 @@ public static class ComicScene
             Chapter("End", Step(1.5f, Show(frames[2])), Step(0f, Show(last), new Change { target = frames[2], active = true, sprite = Make.Sprite(scene + "_frame3_after") }))
         };
         Make.Set(manager.AddComponent<ComicManager>(), ("chapters", chapters), ("destination", destination),
-            ("nextButton", Ui.LocalizedButton("Next", canvas, "UI_next", 600f, -400f)), ("finishButton", Ui.LocalizedButton("Finish", canvas, "UI_finish", 600f, -400f)));
+            ("nextButton", Ui.LocalizedButton("Next", canvas, "UI_next", 600f, -400f)), ("finishButton", finish));
     }
 
     private static Sprite[] Sprites(string name, int count)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -51,6 +52,9 @@ public class ComicTests : EngineTest
         for (int i = 0; i < 2; i++) LeftClick();
         Click("Next");
         for (int i = 0; i < 2; i++) LeftClick();
+        // The choice stands in place of Finish: its two endings are the only controls to press.
+        Assert.Equal(new[] { "Bad", "Good" }, Engine.AllObjects()
+            .Where(go => go.activeInHierarchy && go.GetComponent<Selectable>() is Selectable s && s.interactable).Select(go => go.name));
         Click("Bad");
         Assert.Equal("ComicWinBad", SceneManager.GetActiveScene().name);
 
