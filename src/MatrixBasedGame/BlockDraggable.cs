@@ -103,6 +103,7 @@ namespace MatrixBasedGame
             // Guards against ending the same drag twice.
             if (!isFollowing) return;
             isFollowing = false;
+            lastOcupiedCells.Add(occupiedCells.Item2);
             EventBus.TriggerGameStageStarted();
             
             OnEndDragItem?.Invoke();

@@ -43,6 +43,10 @@ namespace MatrixBasedGame
         /// </summary>
         private Dictionary<(int,int), CellData> availableCells = new();
         private Dictionary<(int,int), CellData> allCells = new();
+        /// <summary>
+        /// Cells that only the end block's doors opened; they close again when it is destroyed.
+        /// </summary>
+        private List<(int, int)> endBlockCells = new();
         private RectTransform gridContainer;
         private Color hoverColor;
         private Color blockedColor;
@@ -118,12 +122,15 @@ namespace MatrixBasedGame
             // availableCells when the end block was placed.
             availableCells.Add((cell.Row, cell.Column), cell);
             cell.Occupied = null;
+            foreach (var key in endBlockCells) availableCells.Remove(key);
+            allBlocks.Remove(EndBlock);
             Destroy(EndBlock.gameObject);
             EndBlock = null;
         }
 
         public CellData PlaceEndBlock()
         {
+            var cellsBefore = new List<(int, int)>(availableCells.Keys);
             EndBlock = PlaceBlockToAnyPosition(endBlockPrefab);
             
             // Null means no available cell accepted the end block in any rotation, so the game
@@ -137,6 +144,7 @@ namespace MatrixBasedGame
             {
                 var outline = EndBlock.GetOutline();
                 var endCell = GetCellByRectTransform(outline);
+                endBlockCells = availableCells.Keys.Except(cellsBefore).ToList();
                 // Runs after placement, so the markers also cover cells opened by the end block's
                 // doors.
                 SetCollidersToAvailables();
