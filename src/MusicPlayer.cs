@@ -89,6 +89,8 @@ public class MusicPlayer : MonoBehaviour
         if (fadeDuration <= 0f)
         {
             StopAllCoroutines();
+            isFading = false;
+            nextSource.Stop();
             currentSource.Stop();
             PlayTrack(currentSource, musicTrack);
             currentMusicType = type;
@@ -153,6 +155,10 @@ public class MusicPlayer : MonoBehaviour
     {
 
         StopPlaylist();
+        // A running or waiting crossfade is ended too, so it cannot bring music back after the stop.
+        StopAllCoroutines();
+        isFading = false;
+        nextSource.Stop();
 
         if (fadeDuration <= 0f)
         {
@@ -290,6 +296,8 @@ public class MusicPlayer : MonoBehaviour
         if (fadeDuration <= 0f)
         {
             StopAllCoroutines();
+            isFading = false;
+            nextSource.Stop();
             currentSource.Stop();
             PlayClipDirect(currentSource, clip, volume, loop);
             currentMusicType = MusicType.None;

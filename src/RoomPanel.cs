@@ -148,8 +148,13 @@ public class RoomPanel : MonoBehaviour
 
         if (!ValidateRooms(rooms)) {
             // When none of the three offers fits, the first slot is replaced by the first
-            // placeable room in the whole list; this can be null.
+            // placeable room in the whole list; when there is none the game ends.
             rooms[0] = PickFirstAvailableRoom();
+            if (rooms[0] == null)
+            {
+                EventBus.TriggerGameEnd();
+                return;
+            }
         }
 
         ShowRooms(rooms);

@@ -195,8 +195,9 @@ public class SFXAudioManager : MonoBehaviour
 
     private void ReturnAudioSource(AudioSource source)
     {
-        // Contains prevents a source from being queued twice when several plays return it.
-        if (source != null && !availableSources.Contains(source))
+        // Contains prevents a source from being queued twice when several plays return it; a source
+        // still playing was taken again, and its latest play returns it.
+        if (source != null && !source.isPlaying && !availableSources.Contains(source))
         {
             availableSources.Enqueue(source);
         }

@@ -21,7 +21,8 @@ public class SoundTests : EngineTest
     public void StateEventCrossfadesToItsTrackAndPlaylistMovesOnAndSkips()
     {
         var playlist = Asset<MusicPlaylist>(("tracks", new[] { Clip("game1", 2f), Clip("game2", 2f), Clip("game3", 2f) }));
-        MusicAudioManager manager = MusicManager(playlist, new MusicTrack { musicType = MusicType.ComicMusic, clip = Clip("comic", 30f), volume = 0.8f });
+        MusicAudioManager manager = MusicManager(playlist, new MusicTrack { musicType = MusicType.ComicMusic, clip = Clip("comic", 30f), volume = 0.8f },
+            new MusicTrack { musicType = MusicType.MenuMusic, clip = Clip("menu", 30f), volume = 0.8f });
 
         EventBus.TriggerComicStart();
         Engine.RunSeconds(0.25f);
@@ -72,6 +73,28 @@ public class SoundTests : EngineTest
 
         Engine.RunSeconds(2f);
         Assert.DoesNotContain(Engine.Played, p => p.Source.isPlaying);
+
+        // A skip past the last track during a crossfade stops the music for good.
+        EventBus.TriggerGameStart();
+        Engine.RunSeconds(0.6f);
+        manager.NextPlaylistTrack(0.5f);
+        manager.NextPlaylistTrack(0.5f);
+        manager.NextPlaylistTrack(0.5f);
+        Engine.RunSeconds(1.6f);
+        Assert.Empty(Heard());
+
+        // An instant switch ends a running crossfade, its spare source too, and later fades still run.
+        EventBus.TriggerGameStart();
+        Engine.RunSeconds(0.6f);
+        manager.NextPlaylistTrack(0.5f);
+        manager.NextPlaylistTrack(0f);
+        Assert.Equal(new[] { "game3" }, Heard());
+        EventBus.TriggerGameStart();
+        manager.PlayMusic(MusicType.ComicMusic, 0f);
+        Assert.Equal(new[] { "comic" }, Heard());
+        manager.PlayMusic(MusicType.MenuMusic, 0.5f);
+        Engine.RunSeconds(0.6f);
+        Assert.Equal(new[] { "menu" }, Heard());
     }
 
     [Fact]
