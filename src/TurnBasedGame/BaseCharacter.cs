@@ -105,6 +105,7 @@ namespace TurnBasedGame
     {
         private IGameCharacter controlledCharacter;
         private List<List<IGameAction>> recordedActions = new List<List<IGameAction>>();
+        private int shootFrame = -1;
         public PlayerController(IGameCharacter character)
         {
             controlledCharacter = character;
@@ -131,10 +132,12 @@ namespace TurnBasedGame
                 actionsInFrame.Add(movesAction);
             }
 
-            // Determine if shooting input was pressed
-            if (Input.GetKeyDown(KeyCode.F) || Input.GetKeyDown(KeyCode.Space))
+            // Determine if shooting input was pressed; a press lasts its rendered frame, which can hold
+            // two physics steps, so it shoots once.
+            if ((Input.GetKeyDown(KeyCode.F) || Input.GetKeyDown(KeyCode.Space)) && shootFrame != Time.frameCount)
             {
-                var shoot_direction = Camera.main.ScreenToWorldPoint(Input.mousePosition) - controlledCharacter.transform.position;
+                shootFrame = Time.frameCount;
+                Vector2 shoot_direction = Camera.main.ScreenToWorldPoint(Input.mousePosition) - controlledCharacter.transform.position;
 
                 LightShootAction shootAction = new LightShootAction(shoot_direction.normalized);
                 actionsInFrame.Add(shootAction);

@@ -16,7 +16,7 @@ namespace TurnBasedGame
         {
 
             base.Start();
-            // Not removed in OnDestroy, unlike the turn events below.
+            // Removed in OnDestroy, with the turn events below.
             EventBus.OnTimerEnd += OnMainCharacterLoose;
 
             Light = GetComponent<Light2D>();
@@ -118,6 +118,7 @@ namespace TurnBasedGame
 
         private void OnDestroy()
         {
+            EventBus.OnTimerEnd -= OnMainCharacterLoose;
             UnsubscribeDependencies();
         }
     }
