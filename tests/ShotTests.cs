@@ -26,15 +26,21 @@ public class ShotTests : GameTest
         Vector3 along = (Find("Key").transform.position - girlSpawn).normalized;
         var side = new Vector3(-along.y, along.x, 0f);
         Vector3 aside = girlSpawn + side * 4f;
+        Vector3 otherSide = girlSpawn - side * 4f;
         Engine.RunSeconds(3f);
         Assert.True(GirlToKey());
+        // From here, the edge shot below was allowed live and refused in its replay while the reload
+        // was judged on the absolute time.
+        Engine.Run(5);
 
         ShootAt(aside);
         Assert.Single(Circles());
         ShootAt(aside);
         Assert.Single(Circles());
-        Engine.RunSeconds(1f);
-        ShootAt(girlSpawn - side * 4f);
+        // The next press lands 30 frames, 50 steps, after the first: the first step the reload
+        // allows. This shot is the one that hits the girl's replay.
+        Engine.Run(26);
+        ShootAt(otherSide);
         Assert.Equal(2, Circles().Count);
         Engine.RunSeconds(1f);
         ShootAt(girlSpawn);
@@ -46,7 +52,7 @@ public class ShotTests : GameTest
         float hitDistance = float.MaxValue;
         EventBus.OnGirlLoose += () => hitDistance = Circles().Min(c => (c.position - Girl.position).magnitude);
         int n = Events.Count;
-        Steer(Girl, () => aside, () => Since(n, "loss"), 4f);
+        Steer(Girl, () => otherSide, () => Since(n, "loss"), 4f);
         Assert.True(Since(n, "loss"));
         Assert.True(hitDistance < 1f);
     }

@@ -11,7 +11,7 @@ namespace TurnBasedGame
         [SerializeField] private GameObject deathCirclePrefab;
 
         private ProjectilePool projectilePool;
-        private float lastShotTime = float.NegativeInfinity;
+        private int lastShotFrame = int.MinValue;
 
         protected override void Start()
         {
@@ -24,7 +24,8 @@ namespace TurnBasedGame
 
         public override void LightShoot(Vector2 direction)
         {
-            if (Time.time < lastShotTime + reloadTime)
+            // Judged on the turn's step count, the same live and in the replay, so both allow the same shots.
+            if (TurnManager.Instance.currentFrame < lastShotFrame + reloadTime / Time.fixedDeltaTime)
                 return;
 
             // An empty pool means no charges are left this turn.
@@ -32,7 +33,7 @@ namespace TurnBasedGame
             if (circle == null)
                 return;
 
-            lastShotTime = Time.time;
+            lastShotFrame = TurnManager.Instance.currentFrame;
             circle.GetComponent<DeathCircle>().Launch(transform.position, direction);
         }
 
@@ -43,7 +44,7 @@ namespace TurnBasedGame
         {
             base._Reset();
             projectilePool?.RESET();
-            lastShotTime = float.NegativeInfinity;
+            lastShotFrame = int.MinValue;
         }
     }
 }
